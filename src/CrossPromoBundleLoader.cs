@@ -202,7 +202,7 @@ public class CrossPromoBundleLoader : MonoBehaviour {
         if (isBusyUpdatingAssetBundle || CrossPromoPopUp.instance != null)
         {
             // A popup whose type is None does not block. Polls every 0.3 seconds.
-            while (isBusyUpdatingAssetBundle || (CrossPromoPopUp.instance != null && CrossPromoPopUp.instance.currentPopupType != CrossPromoPopUp.PopupType.None))
+            while (isBusyUpdatingAssetBundle || (CrossPromoPopUp.instance != null && CrossPromoPopUp.instance.currentPopupType != CrossPromoPopUp.PopupTypes.None))
             {
                 logging.Log("[CROSSPROMO] ...waiting for popup / other download to complete... isBusyUpdatingAssetBundle = '" + isBusyUpdatingAssetBundle + "', CrossPromoPopup.instance = '" + (CrossPromoPopUp.instance != null) + "'");
                 yield return delay;

@@ -75,7 +75,7 @@ public class EndOfRound : MonoBehaviour {
         // Persists the static unlock count that the rarity gating in UnlockRandomCharacter reads.
         PlayerPrefs.SetInt("TotalUnlocks", characterUnlocks);
         if(GameController.instance.CoinParam >= RemoteSync.LootBoxCost) {
-            unlockCharButton.GetComponent<Animator>().SetBool("IdleLocked", true);
+            unlockCharButton.GetComponent<Animator>().SetBool("IdleLocked", false);
         }
         else {
             unlockCharButton.GetComponent<Animator>().SetBool("IdleLocked", true);
@@ -329,9 +329,8 @@ public class EndOfRound : MonoBehaviour {
             }
         }
         else {
-            // The "##" placeholder is presumably filled in elsewhere from valRemaining.
-            UIPopup.DisplayTextSingleButton("You need ## More coins to unlock a new character", "Okay", null);
             valRemaining = RemoteSync.LootBoxCost - GameController.instance.CoinParam;
+            UIPopup.DisplayTextSingleButton("You need " + valRemaining + " More coins to unlock a new character", "Okay", null);
         }
 
         if (CrossPromoPopUp.instance != null) {

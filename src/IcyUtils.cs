@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class IcyUtils {
+
+    public static PlayerController GetPlayerScript(GameObject obj) {
+        return obj.GetComponentInParent<PlayerController>();
+    }
+}

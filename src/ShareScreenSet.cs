@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ShareScreenSet : MonoBehaviour {
+
+    public static ShareScreenSet Inst { get; private set; }
+
+    private void Awake() {
+        Inst = this;
+    }
+
+    public Texture2D TakeScreenShot() {
+        return new Texture2D(Screen.width, Screen.height);
+    }
+}

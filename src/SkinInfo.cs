@@ -1,0 +1,5 @@
+[System.Serializable]
+public class SkinInfo {
+    public string name;
+    public RarityLevel rarity;
+}
