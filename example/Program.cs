@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-	const string Help = "commands: key <KeyCode> | tap | click <object name> | frames <N> | show | help";
+	const string Help = "commands: key <KeyCode> | tap | click <object name> | frames <N> | show | remote <key>=<value> ... (remote settings arrive) | wait <seconds> (real time, for downloads) | help";
 
 	public static void Main()
 	{
@@ -27,6 +27,8 @@ public static class Program
 				case "click": if (!EngineHost.Click(arg)) Console.WriteLine("no active button named '" + arg + "'"); break;
 				case "frames": EngineHost.Frame(int.Parse(arg)); break;
 				case "show": Show(); break;
+				case "remote": foreach (string[] kv in arg.Split(' ').Select(w => w.Split('='))) RemoteSettings.Set(kv[0], kv[1]); RemoteSettings.ForceUpdate(); break;
+				case "wait": System.Threading.Thread.Sleep((int)(float.Parse(arg) * 1000)); break;
 				case "": break;
 				default: Console.WriteLine(Help); break;
 			}
@@ -38,7 +40,8 @@ public static class Program
 	{
 		Console.WriteLine("== state " + GameController.currentState + ", coins " + PlayerPrefs.GetInt("Coins") +
 			", high score " + PlayerPrefs.GetInt("HighScore") + ", score " + (int)PlayerController.instance.score +
-			", playing " + string.Join(", ", AudioController.Playing));
+			", volume " + AudioController.GetGlobalVolume() + ", playing " + string.Join(", ", AudioController.Playing));
+		foreach (var row in GUI.drawn) Console.WriteLine("[OnGUI] " + row.text);
 		var promo = GameObject.Find("CrossPromoCanvas(Clone)");
 		foreach (Transform screen in Scene.Canvas.transform.Cast<Transform>().Concat(promo ? promo.transform.Cast<Transform>() : new Transform[0]))
 		{

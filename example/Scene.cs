@@ -66,10 +66,11 @@ public static class Scene
 		Add<GameController>(game);
 		var promo = Enum.TryParse(Environment.GetEnvironmentVariable("PROMO_LOAD"), out CrossPromoBundleLoader.LoadType load) ? load : CrossPromoBundleLoader.LoadType.directLocalStreamingAssets;
 		string promoUrl = Environment.GetEnvironmentVariable("PROMO_URL") ?? "http://127.0.0.1:8000";
-		var loader = Add<CrossPromoBundleLoader>(Obj("CrossPromo"), "loadType", promo, "generateCrossPromoGameObjects", true,
+		GameObject crossPromo = Obj("CrossPromo");
+		Add<CrossPromoPanelPopupOnStartup>(crossPromo); // starts before the loader, so it hears of the bundle set in the loader's Start
+		var loader = Add<CrossPromoBundleLoader>(crossPromo, "loadType", promo, "generateCrossPromoGameObjects", true,
 			"cloudStorageURL", promoUrl, "localNetworkURL", promoUrl);
 		EngineHost.SetField(loader, "logging", new DebugLogging(DebugLogging.DebugTypes.Console));
-		Add<CrossPromoPanelPopupOnStartup>(loader.gameObject);
 		Add<AppsFlyerManager>(game);
 		var ads = Add<AdManager>(game);
 		Add<AnalyticController>(game);
@@ -92,6 +93,7 @@ public static class Scene
 		Add<Camera>(cam, "orthographicSize", 5f);
 		Add<EnableCameraDepthInForward>(cam);
 		GameObject player = Obj("Player");
+		cam.transform.SetParent(player.transform, false); // the camera follows the player
 		player.layer = LayerMask.NameToLayer("Player");
 		Add<BoxCollider2D>(player);
 		Add<PlayerController>(player, "runSpeed", 10f, "skinInfo", new[] {
@@ -118,12 +120,13 @@ public static class Scene
 		GameObject fish = Obj("Fish");
 		fish.transform.position = new Vector3(80, 0, 0);
 		GameObject wp1 = Obj("Waypoint1", fish), wp2 = Obj("Waypoint2", fish);
-		wp2.transform.localPosition = new Vector3(-4, 2, 0);
+		wp2.transform.localPosition = new Vector3(-4, 0, 0); // across the player's path
 		Add<WaypointNav>(fish, "waypoints", new[] { wp1.transform, wp2.transform }, "moveSpeed", 1f, "rotationSpeed", 90f);
 		GameObject backdrop = Obj("Backdrop");
 		Add<MeshRenderer>(backdrop);
 		backdrop.transform.localScale = new Vector3(10, 10, 1);
 		GameObject tile = EngineHost.Prefab("BackdropTile");
+		tile.transform.localScale = backdrop.transform.localScale;
 		tile.AddComponent<MeshRenderer>();
 		Add<BackDropTile>(backdrop, "prefabs", new[] { tile, tile, tile });
 		Add<AutoRotate>(Obj("Sun"), "rotation", new Vector3(0, 0, 15));
@@ -158,10 +161,11 @@ public static class Scene
 		Add<EmojiTrophyPanel>(trophies, "trophies", new[] {
 			Add<EmojiTrophy>(Btn(trophies, "Trophy_Happy", "Happy").gameObject, "infoPanel", info, "emojiName", "Happy", "unlockText", "Finish a round"),
 			Add<EmojiTrophy>(Btn(trophies, "Trophy_Cool", "Cool").gameObject, "infoPanel", info, "emojiName", "Cool", "unlockText", "Score 6000") });
-		Btn(mainMenu, "Play", "Play", () => { UIHandler.instance.GoToStartOfRound(); mainMenu.SetActive(false); });
+		Btn(mainMenu, "Play", "Play", () => { uiAudio.Select(); UIHandler.instance.GoToStartOfRound(); mainMenu.SetActive(false); });
 		Btn(mainMenu, "TrophiesButton", "Trophies", () => trophies.SetActive(true));
 		Btn(mainMenu, "Leaderboard", "Leaderboard", gameCenter.ShowLeaderBoard);
 		Btn(mainMenu, "Mute", "Mute", audioAnim.MuteAudio);
+		Btn(mainMenu, "MoreGames", "More games", () => CrossPromoPopUp.instance?.ShowMultiPromoBanners());
 
 		GameObject sor = Obj("SOR_UI", Canvas, false);
 		Label(sor, "TapToPlay", "Tap to play");
@@ -180,22 +184,24 @@ public static class Scene
 		Add<BannerPositionModifier>(bottomBar, "positionType", BannerPositionModifier.PositionType.padding, "bannerPadding", new RectOffset(0, 0, 0, 160));
 
 		GameObject challenge = Obj("ChallengeMode", sor, false);
-		Btn(sor, "ChallengeButton", "Challenges", () => challenge.SetActive(true));
+		Btn(sor, "ChallengeButton", "Challenges", () => { uiAudio.Tab(); challenge.SetActive(true); });
 		Add<ChallengeModeLevelSelect>(challenge);
 		for (int id = 1; id <= 3; id++)
 		{
 			Button level = AnimatedBtn(challenge, "Level" + id, "Level " + id);
-			Add<EnterChallengeLevel>(level.gameObject, "levelPrefab", LevelPrefab(challengeTypes.FloorIsLava, id),
+			var enter = Add<EnterChallengeLevel>(level.gameObject, "levelPrefab", LevelPrefab(challengeTypes.FloorIsLava, id),
 				"unlockedBorder", Obj("Border" + id, level.gameObject, false), "timer", Obj("Timer" + id, level.gameObject, false),
 				"challengeType", challengeTypes.FloorIsLava);
+			Btn(level.gameObject, "Skip" + id, "Skip", enter.SkipPrompt);
 		}
-		Btn(challenge, "ChallengeBack", "Back", () => challenge.SetActive(false));
+		Add<UnlockTimer>(Label(challenge, "UnlockTimer").gameObject);
+		Add<AndroidBack>(Btn(challenge, "ChallengeBack", "Back", () => challenge.SetActive(false)).gameObject);
 
 		GameObject gameUI = Obj("Game_UI", Canvas, false);
 		GameObject marker = Obj("HighScoreMarker", gameUI);
 		Label(marker, "HighScoreText");
 		Add<Distance>(gameUI, "scoreSlider", Add<Slider>(Obj("ScoreSlider", gameUI)), "minText", Label(gameUI, "MinDistance"),
-			"maxText", Label(gameUI, "MaxDistance"), "highScoreMarker", marker.transform);
+			"maxText", Label(gameUI, "MaxDistance"), "highScoreMarker", marker.transform, "milstoneDistance", 5f); // a milestone fits the short course
 		GameObject pause = Obj("PauseButton", gameUI);
 		pause.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 20);
 		Add<BannerPositionModifier>(pause, "positionType", BannerPositionModifier.PositionType.position, "bannerPosition", new Vector2(0, 180));
@@ -235,6 +241,7 @@ public static class Scene
 
 		GameObject charSelect = Obj("CharacterSelect_UI", Canvas, false);
 		Btn(charSelect, "CharacterBack", "Back", () => { uiAudio.Back(); UIHandler.instance.leaveCharacterSelect(); });
+		Btn(charSelect, "CharacterFPP", "Special offer", () => UIHandler.instance.PopupFPP());
 
 		GameObject fpp = Obj("FPP_UI", Canvas, false);
 		var fppUI = Add<FPPUI>(fpp, "purchaseButton", Btn(fpp, "BuyFPP", ""));
@@ -251,7 +258,7 @@ public static class Scene
 		Btn(triple, "TripleCoinsClose", "Okay", () => triple.SetActive(false));
 		GameObject monkeyUI = Obj("MonkeyUI", Canvas);
 		Add<MonkeyUIController>(monkeyUI, "startRoundUIController", startRound, "tripleCoinsPopup", triple, "spinWheel", spinWheel);
-		Add<CharacterReroll>(monkeyUI, "rerollButton", Btn(eor, "Reroll", "Reroll", () => EndOfRound.instance.UnlockRandomCharacter(true), false).gameObject);
+		Add<CharacterReroll>(monkeyUI, "rerollButton", Btn(eor, "Reroll", "Reroll", null, false).gameObject);
 
 		GameObject popup = Obj("Popup", Canvas);
 		GameObject popupPanel = Obj("PopupPanel", popup, false);

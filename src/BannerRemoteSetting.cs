@@ -30,6 +30,8 @@ public class BannerRemoteSetting : MonoBehaviour
     {
         // bannerOn stays false until the first remote settings update arrives.
         bannerOn = RemoteSettings.GetBool("BannerAdsEnabled");
+        UpdateUI();
+        AdManager.ShowBannerAd();
     }
 
     public bool BannerEnabled()

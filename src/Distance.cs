@@ -36,7 +36,8 @@ public class Distance : MonoBehaviour {
 
 
 	public void Init() {
-		float highScore = PlayerPrefs.GetInt ("HighScore");
+		// The saved high score is in score units; the bar's range is in metres.
+		float highScore = PlayerPrefs.GetInt ("HighScore") / milstoneScale;
 
 		scoreSlider.value = 0;
 		min = 0;
@@ -90,8 +91,8 @@ public class Distance : MonoBehaviour {
 		// The marker shows only for a positive high score strictly inside the range; 0.1 keeps it
 		// off the exact ends.
 		if( highScore-0.1f > min && highScore > 0 && highScore-0.1f < max ){
-			// Here the high score is compared unscaled against the scaled max, so the marker sits
-			// at highScore over max.
+			// The high score is in score units, as the scaled max is, so the marker sits at
+			// highScore over max.
 			float norm = (highScore - min) / (max - min);
 
 			highScoreMarker.anchorMin = new Vector2 (norm, highScoreMarker.anchorMin.y);

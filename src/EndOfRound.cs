@@ -340,7 +340,6 @@ public class EndOfRound : MonoBehaviour {
 
     void AdFetchFail() {
         UIPopup.DisplayTextSingleButton("Network Error\nTry Again Later", "Okay", null);
-        UIPopup.Close();
     }
 
     void UserCancelledAd() {

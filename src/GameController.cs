@@ -32,6 +32,10 @@ public class GameController : MonoBehaviour {
     // Runs after every Update, so the UI has already had the chance to consume the tap.
     private void LateUpdate() {
         if (Input.GetMouseButtonDown(0) && !InputConsumed && currentState == GameStates.SOR) {
+            // Round values start afresh here, so a purchase made before the round keeps its coins.
+            PlayerController.instance.ResetRound();
+            // The distance bar starts again from the saved high score (Start set it up for the first round).
+            if (Distance.Inst) Distance.Inst.Init();
             currentState = GameStates.PLAYING;
         }
         InputConsumed = false;
@@ -71,7 +75,6 @@ public class GameController : MonoBehaviour {
         }
         else if (currentState == GameStates.EOR) {
             totalRoundsPlayed++;
-            PlayerController.instance.ResetRound();
             currentState = GameStates.SOR;
         }
     }

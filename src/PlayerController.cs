@@ -83,6 +83,8 @@ public class PlayerController : MonoBehaviour {
     }
 
     public void KillBothPlayers(string reason) {
+        // Only a player still in the round can die; a later kill would pass Die on to the next round.
+        if (GameController.currentState != GameStates.PLAYING) return;
         Debug.Log(reason);
         GameController.instance.Die();
     }

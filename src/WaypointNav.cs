@@ -84,8 +84,8 @@ public class WaypointNav : MonoBehaviour
             {
                 IcyUtils.GetPlayerScript(check.gameObject).KillBothPlayers("Eaten by swimming fish");
             }
-			// This vector points from the player to the fish, and it is only used to set the
-			// facing.
+			// This vector points from the player to the fish: the fish faces along it and swims
+			// the other way, at the player.
 			direction = this.transform.position - check.transform.position;
 			direction.z = 0;
 			direction.Normalize();
@@ -112,9 +112,9 @@ public class WaypointNav : MonoBehaviour
 
 		// Move along direction
 		velocity += new Vector2(-1, 0);
-		// Velocity stays (-1,0) after normalizing, so movement is always world-left, times
+		// Velocity stays (-1,0) after normalizing: the fish's own -x, against its facing, times
 		// frenzyMoveSpeedBoost while a player is in range.
 		velocity.Normalize();
-		this.transform.Translate(velocity * moveSpeed * (check ? frenzyMoveSpeedBoost : 1) * Time.deltaTime, Space.World);
+		this.transform.Translate(velocity * moveSpeed * (check ? frenzyMoveSpeedBoost : 1) * Time.deltaTime, Space.Self);
     }
 }

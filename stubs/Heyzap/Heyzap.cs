@@ -123,6 +123,7 @@ namespace Heyzap
 		{
 			Shown = true;
 			Position = options.Position;
+			Debug.Log("Heyzap banner shown: " + Position);
 		}
 
 		public static void Destroy()

@@ -191,12 +191,12 @@ namespace UnityEngine
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
 		{
-			Vector3 pos = position;
+			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			parentValue?.children.Remove(this);
 			parentValue = p;
 			p?.children.Add(this);
-			if (worldPositionStays) { position = pos; rotation = rot; }
+			if (worldPositionStays) { position = pos; rotation = rot; localScale = p ? new Vector3(scale.N / p.lossyScale.N) : scale; }
 			Engine.RefreshActive(go);
 		}
 	}
