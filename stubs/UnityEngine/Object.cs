@@ -134,11 +134,8 @@ namespace UnityEngine
 		/// <summary>Only coroutines started by name stop by name; this stand-in starts none by name.</summary>
 		public void StopCoroutine(string methodName) { }
 		public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
-		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time });
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == this && i.method == methodName);
 	}
 
 	public class Transform : Component, IEnumerable

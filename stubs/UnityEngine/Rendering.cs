@@ -52,8 +52,6 @@ namespace UnityEngine
 		{
 			internal ParticleSystem ps;
 			public int maxParticles { get => ps.maxParticles; set => ps.maxParticles = value; }
-			public float startLifetime { get => ps.startLifetime; set => ps.startLifetime = value; }
-			public Vector3 startVelocity { get => ps.startVelocity; set => ps.startVelocity = value; }
 		}
 		public struct EmissionModule
 		{
@@ -63,13 +61,11 @@ namespace UnityEngine
 
 		int maxParticles = 1000;
 		float startLifetime = 5, rate = 10, pending;
-		Vector3 startVelocity;
 		readonly List<Particle> particles = new List<Particle>();
 		public bool isPlaying { get; private set; } = true;
 
 		public MainModule main => new MainModule { ps = this };
 		public EmissionModule emission => new EmissionModule { ps = this };
-		public int particleCount => particles.Count;
 		public void Play() => isPlaying = true;
 		public void Stop() => isPlaying = false;
 
@@ -98,7 +94,7 @@ namespace UnityEngine
 			if (!isPlaying) return;
 			for (pending += rate * dt; pending >= 1; pending--)
 				if (particles.Count < maxParticles)
-					particles.Add(new Particle { position = transform.position, velocity = startVelocity, remainingLifetime = startLifetime });
+					particles.Add(new Particle { position = transform.position, remainingLifetime = startLifetime });
 		}
 	}
 
