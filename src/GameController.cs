@@ -55,6 +55,8 @@ public class GameController : MonoBehaviour {
             currentState = GameStates.SOR;
         }
         else if (currentState == GameStates.PLAYING) {
+            // A challenge level left unfinished goes, and nothing is recorded for it.
+            if (challengeLevel) Destroy(challengeLevel);
             PlayerController player = PlayerController.instance;
             CoinParam += player.coinsCollectedThisRound;
             int score = (int)player.score;

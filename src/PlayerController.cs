@@ -18,6 +18,8 @@ public class PlayerController : MonoBehaviour {
 
     // Indexes into skinInfo of the characters still to unlock.
     private List<int> unlockables = new List<int>();
+    // Coins picked up this round, turned back on when the next round resets.
+    private List<GameObject> coinsTaken = new List<GameObject>();
     private Vector3 startPosition;
 
     private void Awake() {
@@ -43,11 +45,14 @@ public class PlayerController : MonoBehaviour {
         if (other.CompareTag("Coin") && GameController.currentState == GameStates.PLAYING) {
             coinsCollectedThisRound++;
             other.gameObject.SetActive(false);
+            coinsTaken.Add(other.gameObject);
         }
     }
 
     public void ResetRound() {
         coinsCollectedThisRound = 0;
+        coinsTaken.ForEach(coin => coin.SetActive(true));
+        coinsTaken.Clear();
         score = 0;
         transform.position = startPosition;
     }
@@ -77,6 +82,7 @@ public class PlayerController : MonoBehaviour {
         SkinManager.SavePurchases();
         RemoveCharacterFromUnlockables(skinIndex);
         EndOfRound.characterUnlocks++;
+        PlayerPrefs.SetInt("TotalUnlocks", EndOfRound.characterUnlocks);
         if (showPopup) {
             UIPopup.DisplayTextSingleButton("You unlocked " + skinInfo[skinIndex].name + "!", "Okay");
         }

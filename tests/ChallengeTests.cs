@@ -73,6 +73,18 @@ public class ChallengeTests
 	}
 
 	[Fact]
+	public void ALevelLeftUnfinishedGoesAndRecordsNothing()
+	{
+		OpenLevels();
+		Enter(1);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Frame(2);
+		Assert.Equal(GameStates.EOR, GameController.currentState);
+		Assert.Null(GameObject.Find("Level_FloorIsLava_1(Clone)"));
+		Assert.Equal(1, PlayerPrefs.GetInt(Pref));
+	}
+
+	[Fact]
 	public void CompletedAndAllowedLevelsEnterAndAHigherOneDoesNot()
 	{
 		OpenLevels(2);

@@ -109,6 +109,16 @@ public class EndOfRoundTests
 	}
 
 	[Fact]
+	public void EachRoundPicksUpItsCoinsAgain()
+	{
+		Start();
+		Round(120);
+		Press("Next");
+		Round(120);
+		Assert.Equal(6, Coins);
+	}
+
+	[Fact]
 	public void SpinWheelUnlocksFreeThenCoolsDown()
 	{
 		Start();
@@ -117,6 +127,7 @@ public class EndOfRoundTests
 		Press("Spin");
 		Assert.StartsWith("You unlocked ", Text("PopupText"));
 		Assert.Equal(1, EndOfRound.characterUnlocks);
+		Assert.Equal(1, PlayerPrefs.GetInt("TotalUnlocks"));
 		Assert.Equal(0, Coins);
 		Assert.Matches("^59:5\\d$", Text("WheelSpinTimer"));
 		Assert.True(GameObject.Find("WheelSpinSlider").GetComponent<Slider>().value < 0.01f);
