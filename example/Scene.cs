@@ -254,7 +254,7 @@ public static class Scene
 
 		GameObject wheel = Obj("SpinWheel", Canvas, false);
 		var spinWheel = Add<SpinWheel>(wheel, "cooldownHours", 1f, "spinButton", Btn(wheel, "Spin", "Spin"));
-		GameObject triple = Obj("TripleCoinsPopup", Canvas, false);
+		GameObject triple = Obj("TripleCoinsPopup", eor, false); // part of the end-of-round screen
 		Btn(triple, "TripleCoinsClose", "Okay", () => triple.SetActive(false));
 		GameObject monkeyUI = Obj("MonkeyUI", Canvas);
 		Add<MonkeyUIController>(monkeyUI, "startRoundUIController", startRound, "tripleCoinsPopup", triple, "spinWheel", spinWheel);

@@ -35,11 +35,12 @@ public class UIPopup : MonoBehaviour {
         Debug.Log(text);
         instance.panel.SetActive(true);
         instance.text.text = text;
-        SetButton(instance.yesButton, yes, yesText);
-        instance.noButton.gameObject.SetActive(noText != null);
+        // A single button stands in the no slot, which carries the back key.
+        instance.yesButton.gameObject.SetActive(noText != null);
         if (noText != null) {
-            SetButton(instance.noButton, no, noText);
+            SetButton(instance.yesButton, yes, yesText);
         }
+        SetButton(instance.noButton, noText != null ? no : yes, noText ?? yesText);
     }
 
     static void SetButton(Button button, Action action, string label) {

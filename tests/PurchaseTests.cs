@@ -82,6 +82,7 @@ public class PurchaseTests
 		Assert.Equal(0, PlayerPrefs.GetInt("cityropes_Repeat_Purchase"));
 
 		// At the start of round the offer is gone; a round keeps the bonus.
+		EngineHost.Click("PopupNo"); // the success popup's Okay
 		EngineHost.Click("NoThanks");
 		EngineHost.Click("CharacterBack");
 		EngineHost.Frame(2);

@@ -102,6 +102,12 @@ public class ScreensTests
 		Assert.True(On("ChallengeMode"));
 		Back();
 		Assert.False(On("ChallengeMode") || On("PopupPanel"));
+		// A one-button popup's button takes the back key too, and nothing behind it moves.
+		bool pressed = false;
+		UIPopup.DisplayTextSingleButton("Purchase Failed", "Okay", () => pressed = true);
+		Back();
+		Assert.True(pressed && On("SOR_UI"));
+		Assert.False(On("PopupPanel"));
 
 		Press("ChallengeButton");
 		GameObject back = GameObject.Find("ChallengeBack");
