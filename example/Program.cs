@@ -20,19 +20,28 @@ public static class Program
 		{
 			string[] words = line.Trim().Split(' ', 2);
 			string arg = words.Length > 1 ? words[1].Trim() : "";
-			switch (words[0])
+			try
 			{
-				case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
-				case "tap": EngineHost.Tap(); break;
-				case "click": if (!EngineHost.Click(arg)) Console.WriteLine("no active button named '" + arg + "'"); break;
-				case "frames": EngineHost.Frame(int.Parse(arg)); break;
-				case "show": Show(); break;
-				case "remote": foreach (string[] kv in arg.Split(' ').Select(w => w.Split('='))) RemoteSettings.Set(kv[0], kv[1]); RemoteSettings.ForceUpdate(); break;
-				case "wait": System.Threading.Thread.Sleep((int)(float.Parse(arg) * 1000)); break;
-				case "": break;
-				default: Console.WriteLine(Help); break;
+				switch (words[0])
+				{
+					case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
+					case "tap": EngineHost.Tap(); break;
+					case "click": if (!EngineHost.Click(arg)) Console.WriteLine("no active button named '" + arg + "'"); break;
+					case "frames": EngineHost.Frame(int.Parse(arg)); break;
+					case "show": Show(); break;
+					case "remote": foreach (string[] kv in arg.Split(' ').Select(w => w.Split('='))) RemoteSettings.Set(kv[0], kv[1]); RemoteSettings.ForceUpdate(); break;
+					case "wait": System.Threading.Thread.Sleep((int)(float.Parse(arg) * 1000)); break;
+					case "": break;
+					default: Console.WriteLine(Help); break;
+				}
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is OverflowException)
+			{
+				Console.WriteLine(Help); // an argument that can't be read
 			}
 		}
+		// The end of input closes the app, which saves what the game set.
+		if (!EngineHost.QuitRequested) Application.Quit();
 	}
 
 	/// <summary>The active screens with their texts and buttons, then the state that the game keeps.</summary>

@@ -7,8 +7,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Builds the game scene that the Unity project's scene file would hold: the objects and components of
 /// src/ with their serialized fields and button wiring. It holds no game logic. Settings:
-/// PROMO_LOAD (a CrossPromoBundleLoader.LoadType, default directLocalStreamingAssets) and PROMO_URL (the
-/// promo file server for cloudStorage and localNetwork, default http://127.0.0.1:8000).
+/// PROMO_LOAD (a CrossPromoBundleLoader.LoadType, default directLocalStreamingAssets), PROMO_URL (the
+/// promo file server for cloudStorage and localNetwork, default http://127.0.0.1:8000) and PROMO_LOG (the
+/// loader's DebugLogging.DebugTypes: None, Console or OnScreen, default Console).
 /// </summary>
 public static class Scene
 {
@@ -70,7 +71,8 @@ public static class Scene
 		Add<CrossPromoPanelPopupOnStartup>(crossPromo); // starts before the loader, so it hears of the bundle set in the loader's Start
 		var loader = Add<CrossPromoBundleLoader>(crossPromo, "loadType", promo, "generateCrossPromoGameObjects", true,
 			"cloudStorageURL", promoUrl, "localNetworkURL", promoUrl);
-		EngineHost.SetField(loader, "logging", new DebugLogging(DebugLogging.DebugTypes.Console));
+		var promoLog = Enum.TryParse(Environment.GetEnvironmentVariable("PROMO_LOG"), out DebugLogging.DebugTypes log) ? log : DebugLogging.DebugTypes.Console;
+		EngineHost.SetField(loader, "logging", new DebugLogging(promoLog));
 		Add<AppsFlyerManager>(game);
 		var ads = Add<AdManager>(game);
 		Add<AnalyticController>(game);
@@ -130,7 +132,7 @@ public static class Scene
 		tile.AddComponent<MeshRenderer>();
 		Add<BackDropTile>(backdrop, "prefabs", new[] { tile, tile, tile });
 		Add<AutoRotate>(Obj("Sun"), "rotation", new Vector3(0, 0, 15));
-		GameObject waterfall = Obj("Waterfall");
+		GameObject waterfall = Obj("Waterfall", cam); // travels with the camera that follows the player
 		Add<EmissionByPosition>(waterfall, "distanceToEmissionRatio", 0.5f, "updateDelay", 1f, "particleEffects", new[] { Add<ParticleSystem>(Obj("Spray", waterfall)) });
 		GameObject water = Obj("Water");
 		water.layer = LayerMask.NameToLayer("Water");

@@ -48,6 +48,18 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void WaterfallEmitsMoreAsThePlayerGoesRight()
+	{
+		Start();
+		var spray = GameObject.Find("Spray").GetComponent<ParticleSystem>();
+		Play();
+		EngineHost.Frame(70); // past the one-second delay
+		float rate = spray.emission.rate.constant;
+		EngineHost.Frame(60);
+		Assert.Equal(rate + 5, spray.emission.rate.constant, 0.5f);
+	}
+
+	[Fact]
 	public void DeathParticlesDriftUpOnlyInsideWater()
 	{
 		Start();
