@@ -208,7 +208,7 @@ public static class Scene
 		pause.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 20);
 		Add<BannerPositionModifier>(pause, "positionType", BannerPositionModifier.PositionType.position, "bannerPosition", new Vector2(0, 180));
 		GameObject emojiPrefab = EngineHost.Prefab("EmojiPopup");
-		Add<EmojiPopup>(emojiPrefab, "animator", Add<Animator>(emojiPrefab), "idleTime", 2f, "emojiImage", Add<Image>(emojiPrefab));
+		Add<EmojiPopup>(emojiPrefab, "animator", Add<Animator>(emojiPrefab, "clipEvents", new[] { ("FadeOut", "ReturnToStack", 0.5f) }), "idleTime", 2f, "emojiImage", Add<Image>(emojiPrefab));
 		var emojiHandler = Add<EmojiHandler>(Obj("Emojis", gameUI), "emojis", new[] { new Emoji { name = "Happy", emojiSprite = new Sprite { name = "Happy" } } },
 			"emojiPopupPrefab", emojiPrefab);
 		Btn(gameUI, "EmojiButton", "Emoji", () => emojiHandler.ShowEmoji("Happy"));

@@ -66,9 +66,12 @@ public class EmojiTests
 		EngineHost.Frame(12); // idleTime 2s
 		Assert.True(anim.GetBool("FadeOut"));
 
-		popup.GetComponent<EmojiPopup>().ReturnToStack(); // the end of the fade animation
+		EngineHost.Frame(29);
+		Assert.True(popup.activeSelf);
+		EngineHost.Frame(); // the fade's end event hands it back
 		Assert.False(popup.activeSelf);
 		Assert.Same(popup, ShowEmoji());
+		Assert.Equal(1, popup.transform.parent.childCount);
 	}
 
 	[Fact]
@@ -93,9 +96,9 @@ public class EmojiTests
 		var anim = popup.GetComponent<Animator>();
 		popup.GetComponent<EmojiPopup>().FadeOut();
 		Assert.True(anim.GetBool("FadeOut"));
-		popup.GetComponent<EmojiPopup>().ReturnToStack();
 		anim.ResetTrigger("FadeOut"); // the fade transition used the trigger
 		EngineHost.Frame(60);
+		Assert.False(popup.activeSelf);
 		ShowEmoji();
 		EngineHost.Frame(80); // past the first popup's 2s
 		Assert.False(anim.GetBool("FadeOut"));

@@ -28,18 +28,26 @@ namespace UnityEngine
 		public bool IsName(string name) => state == name;
 	}
 
-	/// <summary>Keeps the state it was told to play and its parameters; triggers stay set until reset.</summary>
+	/// <summary>Keeps the state it was told to play and its parameters; triggers stay set until reset. The clip
+	/// events that the scene sets run when their trigger is set: the method on the object's scripts, time seconds later.</summary>
 	public class Animator : Behaviour
 	{
 		string state = "";
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		[SerializeField] (string trigger, string method, float time)[] clipEvents = { };
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public void SetFloat(string name, float value) => parameters[name] = value;
 		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-		public void SetTrigger(string name) => parameters[name] = true;
+		public void SetTrigger(string name)
+		{
+			parameters[name] = true;
+			foreach (var e in clipEvents.Where(e => e.trigger == name))
+				foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
+					Engine.invokes.Add(new Engine.Invocation { owner = script, method = e.method, at = Time.time + e.time });
+		}
 		public void ResetTrigger(string name) => parameters[name] = false;
 	}
 
