@@ -154,7 +154,7 @@ public static class Scene
 		Add<CanvasScaler>(Canvas);
 
 		GameObject mainMenu = Obj("MainMenu_UI", Canvas);
-		Label(mainMenu, "Title", "Bouncy Ropes");
+		Label(mainMenu, "Title", Application.productName);
 		Add<VersionNumber>(Label(mainMenu, "Version").gameObject);
 		Add<BaseCamp>(mainMenu, "scoreTextObject", Label(mainMenu, "BestScore"), "distanceTextObject", Label(mainMenu, "BestDistance"));
 		GameObject trophies = Obj("Trophies", mainMenu, false);
@@ -219,7 +219,7 @@ public static class Scene
 		Btn(jackpotPanel, "JackpotYes", "Spin!", () => EndOfRound.instance.Yes());
 		Btn(jackpotPanel, "JackpotClose", "Close", () => jackpotPanel.SetActive(false));
 		Button share = AnimatedBtn(eor, "Share", "Share");
-		var shareScreen = Add<ShareScreenButton>(share.gameObject, "screenshotText", "I swung {0} metres in Bouncy Ropes!");
+		var shareScreen = Add<ShareScreenButton>(share.gameObject, "screenshotText", "I swung {0:0} metres!");
 		share.onClick.AddListener(shareScreen.ShareScreenshot);
 		GameObject freeCoins = Obj("FreeCoinShare", eor);
 		Label(freeCoins, "FreeCoinText", "Share for free coins");

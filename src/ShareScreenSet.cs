@@ -9,6 +9,6 @@ public class ShareScreenSet : MonoBehaviour {
     }
 
     public Texture2D TakeScreenShot() {
-        return new Texture2D(Screen.width, Screen.height);
+        return ScreenCapture.CaptureScreenshotAsTexture();
     }
 }

@@ -14,7 +14,7 @@ public class CrossPromoTests
 {
 	static string url;
 
-	/// <summary>A promo server on loopback: the default bundle with Fishy Dash renamed "served" and forced, and its manifest.</summary>
+	/// <summary>A promo server on loopback: the default bundle with Promo Game 2 renamed "served" and forced, and its manifest.</summary>
 	static HttpListener Serve()
 	{
 		var free = new TcpListener(IPAddress.Loopback, 0);
@@ -22,7 +22,7 @@ public class CrossPromoTests
 		url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
 		byte[] bundle = Encoding.UTF8.GetBytes(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Android", "crosspromo"))
-			.Replace("fishydash", "served").Replace("\"forcedOption\": -1", "\"forcedOption\": 1"));
+			.Replace("promogame2", "served").Replace("\"forcedOption\": -1", "\"forcedOption\": 1"));
 		byte[] manifest = Encoding.UTF8.GetBytes("{\"name\": \"Android\", \"assets\": {\"M\": {\"type\": \"AssetBundleManifest\", " +
 			"\"value\": {\"bundles\": {\"crosspromo\": \"" + Hash128.Compute(bundle) + "\"}}}}}");
 		var http = new HttpListener();
@@ -74,7 +74,7 @@ public class CrossPromoTests
 		EngineHost.Frame();
 		Assert.True(EngineHost.Click("Panel"));
 		EngineHost.Frame();
-		Assert.Equal("https://app.appsflyer.com/com.sysalio.served?pid=CrossPromo&c=Bouncy+Ropes&af_adset=PanelWindow",
+		Assert.Equal("https://app.appsflyer.com/com.sysalio.served?pid=CrossPromo&c=Game&af_adset=PanelWindow",
 			EngineHost.OpenedURLs.Single());
 	}
 
@@ -94,7 +94,7 @@ public class CrossPromoTests
 		Start();
 		Remote(3);
 		Assert.Equal("CrossPromoFailure", Analytics.Events.Last().name);
-		Assert.Contains("fishydash", Games());
+		Assert.Contains("promogame2", Games());
 	}
 
 	[Fact]
@@ -103,12 +103,12 @@ public class CrossPromoTests
 		EngineHost.Reset();
 		Scene.Build();
 		EngineHost.Frame();
-		Assert.Equal(new[] { "tennistumble", "fishydash", "boulderrun" }, Games());
+		Assert.Equal(new[] { "promogame1", "promogame2", "promogame3" }, Games());
 		Assert.True(EngineHost.Click("MoreGames"));
 		EngineHost.Frame();
 		foreach (string banner in new[] { "Banner1", "Banner2", "Banner3" }) Assert.True(EngineHost.Click(banner));
 		EngineHost.Frame();
-		Assert.Equal(new[] { "boulderrun", "fishydash", "tennistumble" }, // three different games
+		Assert.Equal(new[] { "promogame1", "promogame2", "promogame3" }, // three different games
 			EngineHost.OpenedURLs.Select(u => u.Split('/', '?')[3].Substring(12)).OrderBy(id => id));
 	}
 

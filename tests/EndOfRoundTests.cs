@@ -146,7 +146,7 @@ public class EndOfRoundTests
 		Assert.Equal(100, Coins);
 		Assert.Null(GameObject.Find("FreeCoinShare"));
 		var share = NativeShare.Shares[0];
-		Assert.EndsWith("metres in Bouncy Ropes! http://play.google.com/store/apps/details?id=" + Application.identifier, share.Body);
+		Assert.EndsWith(" metres! http://play.google.com/store/apps/details?id=" + Application.identifier, share.Body);
 		Assert.Equal(Application.persistentDataPath + "/screenshot.png", share.FilePath);
 		Assert.Equal(137, File.ReadAllBytes(share.FilePath)[0]);
 		Press("Share");

@@ -30,7 +30,7 @@ public class ScreensTests
 		Back(2);
 		Assert.True(On("SOR_UI") && !On("CharacterSelect_UI"));
 		Back();
-		Assert.Equal("Are you sure you want to quit\nBouncy Ropes?", GameObject.Find("PopupText").GetComponent<Text>().text);
+		Assert.StartsWith("Are you sure you want to quit\n", GameObject.Find("PopupText").GetComponent<Text>().text);
 		Press("PopupNo");
 		Assert.False(On("PopupPanel") || EngineHost.QuitRequested);
 		Back();

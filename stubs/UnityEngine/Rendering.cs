@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's cameras, renderers, particles, animators and immediate-mode GUI, not the engine:
-// nothing is drawn; each keeps the state that the game's scripts set and read.
+// Stand-in for the Unity engine's cameras, renderers, screen capture, particles, animators and immediate-mode GUI,
+// not the engine: nothing is drawn; each keeps the state that the game's scripts set and read.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,12 @@ namespace UnityEngine
 		public Bounds bounds => new Bounds(transform.position, new Vector3(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.y), Math.Abs(transform.lossyScale.z)));
 	}
 	public class MeshRenderer : Renderer { }
+
+	public static class ScreenCapture
+	{
+		/// <summary>The screen as a texture: blank here, since nothing is drawn.</summary>
+		public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
+	}
 
 	public struct AnimatorStateInfo
 	{
