@@ -64,6 +64,8 @@ public class AdManager : MonoBehaviour
                 // successCallback is called without a null check, unlike the other two callbacks,
                 // so callers must always pass it.
                 successCallback();
+                // The ad has ended, so a failure of the refetch below is not this caller's.
+                failedToShowAdCallback = null;
                 HZIncentivizedAd.Fetch();
                 // A finished rewarded video pushes the next interstitial back by the remote
                 // cooldown, counted from now.
@@ -74,6 +76,7 @@ public class AdManager : MonoBehaviour
                 //The user did not watch the entire video
                 if (userCancelledAdCallBack != null)
                     userCancelledAdCallBack();
+                failedToShowAdCallback = null;
                 HZIncentivizedAd.Fetch();
             }
             if (state.Equals("fetch_failed"))

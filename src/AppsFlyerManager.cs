@@ -60,6 +60,11 @@ public class AppsFlyerManager : MonoBehaviour
 		Debug.Log("Reached the end of AppsFlyerManager.Start()!");
 	}
 
+	void OnDestroy()
+	{
+		RemoteSettings.Updated -= VungleEstimate;
+	}
+
 	/// <summary>
 	/// A revenue event is sent only for the listed networks, and only when the callback matches the
 	/// ad type last set. Clicks are tracked for every network.

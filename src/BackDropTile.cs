@@ -57,7 +57,7 @@ public class BackDropTile : MonoBehaviour
     {
         if(nextMover != null)
         {
-            if(nextMover.position.x < cam.transform.position.x - cam.orthographicSize)
+            if(nextMover.GetComponent<Renderer>().bounds.max.x < cam.transform.position.x - cam.orthographicSize * cam.aspect)
             {
                 if(currentRend == null)
                     currentRend = GetComponent<MeshRenderer>();

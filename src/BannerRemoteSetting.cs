@@ -26,6 +26,11 @@ public class BannerRemoteSetting : MonoBehaviour
         RemoteSettings.Updated += UpdateRemoteSettings;
     }
 
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= UpdateRemoteSettings;
+    }
+
     private void UpdateRemoteSettings()
     {
         // bannerOn stays false until the first remote settings update arrives.

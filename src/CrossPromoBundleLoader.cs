@@ -239,7 +239,7 @@ public class CrossPromoBundleLoader : MonoBehaviour {
                 int latestVersion = PlayerPrefs.GetInt(lastSuccessfulBundleVersionKey, 0);
                 logging.Log("[CROSSPROMO] WWW error, trying to grab the last cached version ('" + latestVersion + "')...");
 				// Falls back to the last successful version, which may still be in the cache.
-				UnityWebRequest oldBundle = UnityWebRequest.GetAssetBundle(_URL, (uint)latestVersion, 0);
+				using UnityWebRequest oldBundle = UnityWebRequest.GetAssetBundle(_URL, (uint)latestVersion, 0);
                 yield return oldBundle.SendWebRequest();
 
                 if (string.IsNullOrEmpty(oldBundle.error))
@@ -313,6 +313,7 @@ public class CrossPromoBundleLoader : MonoBehaviour {
                         customEventDict.Add("ErrorMessage", manifestReq.error);
                         UnityEngine.Analytics.Analytics.CustomEvent("CrossPromoWarning", customEventDict);
                     }
+                    manifestReq.Dispose();
                 }
                 else
                 {

@@ -183,9 +183,9 @@ public class EndOfRound : MonoBehaviour {
     }
 
     public void JackpotbuttonPress() {
-        // The jackpot opens only when the countdown reaches exactly 0 and coins were earned this
-        // round.
-        if (PlayerController.instance.coinsCollectedThisRound > 0 && turnsUntilJackpot == 0) {
+        // The jackpot opens when at most one turn remains, as OnEnable offers it, and coins were
+        // earned this round.
+        if (PlayerController.instance.coinsCollectedThisRound > 0 && turnsUntilJackpot <= 1) {
             AudioController.Play("Jackpot_Enter");
             jackPotPanel.SetActive(true);
             for (int i = 0; i < gameOverText.Length; ++i) {
@@ -193,7 +193,7 @@ public class EndOfRound : MonoBehaviour {
             }
             CollectedCoins.text = PlayerController.instance.coinsCollectedThisRound.ToString();
         }
-        else if(turnsUntilJackpot >= 1 && PlayerController.instance.coinsCollectedThisRound > 0) {
+        else if(turnsUntilJackpot > 1 && PlayerController.instance.coinsCollectedThisRound > 0) {
             UIPopup.DisplayTextSingleButton("Keep Going! The jackpot charges every time you die!", "Okay");
             jackPotButton.GetComponent<Animator>().SetTrigger("IdleLocked");
         }

@@ -28,6 +28,9 @@ public class UnlockTimer : MonoBehaviour
 	    }
         // Days are dropped from the display: 26 hours remaining shows as 02:00:00.
         remainingTime = unlockTime - DateTime.Now;
+        // Once the moment has passed, the timer stays at zero.
+        if (remainingTime < TimeSpan.Zero)
+            remainingTime = TimeSpan.Zero;
         timerText.text = remainingTime.Hours.ToString("00") + ":" + remainingTime.Minutes.ToString("00") + ":" + remainingTime.Seconds.ToString("00");
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the last `length` samples and returns their average; a length of zero or less still keeps
-/// one sample, because the removal loop empties the list before each add.
+/// one sample, because the removal loop stops once the list is empty.
 /// </summary>
 public class V3AverageQueue{
     int length;
@@ -16,7 +16,7 @@ public class V3AverageQueue{
     public Vector3 Update(Vector3 next){
         // A loop instead of a single removal also trims a list that is already full when the call
         // comes in.
-        while(queue.Count >= length){
+        while(queue.Count >= length && queue.Count > 0){
             queue.RemoveAt(0);
         }
         queue.Add(next);

@@ -27,10 +27,10 @@ public class EndOfRoundTests
 		EngineHost.Frame(2);
 	}
 
-	// Ten closes of the end of round run the countdown down; the 11th round collects 3 coins.
+	// Nine closes of the end of round leave one turn, which the 10th round's screen offers; that round collects 3 coins.
 	static void ToJackpot()
 	{
-		for (int i = 0; i < 10; i++) { Round(); Press("Next"); }
+		for (int i = 0; i < 9; i++) { Round(); Press("Next"); }
 		Round(120);
 		Press("JackpotButton");
 		Assert.Equal("3", GameObject.Find("CollectedCoins").GetComponent<Text>().text);
@@ -44,7 +44,10 @@ public class EndOfRoundTests
 	{
 		Start();
 		ToJackpot();
+		// The refetch after the finished ad fails: that is no failure of this ad.
+		HeyzapAds.FetchesFail = true;
 		Press("JackpotYes");
+		Assert.Null(Text("PopupText"));
 		int m = int.Parse(Text("MultiplierMiddle").Substring(2));
 		Assert.Equal(3 * m, Coins);
 		Assert.Equal((3 * m).ToString(), Text("AddedCoins"));

@@ -45,6 +45,16 @@ public class GameplayTests
 		EngineHost.Frame(180);
 		Assert.Equal(new float[] { 30, 40, 50 }, Xs());
 		Assert.Equal(2, EngineHost.Log.Count(l => l == "Moved Backdrop"));
+
+		// On a wide screen the first tile (right edge at 15) moves only once the camera's left edge is past it.
+		EngineHost.Reset();
+		Screen.SetResolution(1920, 1080, true);
+		Scene.Build();
+		EngineHost.Frame();
+		Play();
+		for (int i = 0; i < 300 && !EngineHost.Log.Contains("Moved Backdrop"); i++) EngineHost.Frame();
+		Assert.Contains("Moved Backdrop", EngineHost.Log);
+		Assert.True(Camera.main.transform.position.x - 5 * 1920f / 1080 > 15);
 	}
 
 	[Fact]
@@ -109,5 +119,9 @@ public class GameplayTests
 		Assert.Equal(new Vector3(1, 0, 0), q.Update(new Vector3(1, 0, 0)));
 		Assert.Equal(new Vector3(2, 2, 0), q.Update(new Vector3(3, 4, 0)));
 		Assert.Equal(new Vector3(4, 4, 0), q.Update(new Vector3(5, 4, 0)));
+		// A length of zero keeps the latest sample alone.
+		var one = new V3AverageQueue(0);
+		one.Update(new Vector3(1, 0, 0));
+		Assert.Equal(new Vector3(5, 4, 0), one.Update(new Vector3(5, 4, 0)));
 	}
 }

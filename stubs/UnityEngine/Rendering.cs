@@ -11,6 +11,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
+		public float aspect => (float)Screen.width / Screen.height;
 		public DepthTextureMode depthTextureMode;
 		public static Camera main => Engine.LiveBehaviours().OfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 	}
