@@ -103,6 +103,9 @@ public class EndOfRound : MonoBehaviour {
             if(PlayerController.instance.coinsCollectedThisRound == 0) {
                 jackPotButton.GetComponent<Animator>().SetBool("IdleLocked", true);
             }
+            else {
+                jackPotButton.GetComponent<Animator>().SetBool("IdleLocked", false);
+            }
         }
         else {
             jackPotButton.GetComponent<Animator>().SetBool("IdleLocked", true);

@@ -32,6 +32,8 @@ public class EndOfRoundTests
 	{
 		for (int i = 0; i < 9; i++) { Round(); Press("Next"); }
 		Round(120);
+		// The button shows as open unless no rewarded ad can be had.
+		Assert.Equal(HeyzapAds.FetchesFail, GameObject.Find("JackpotButton").GetComponent<Animator>().GetBool("IdleLocked"));
 		Press("JackpotButton");
 		Assert.Equal("3", GameObject.Find("CollectedCoins").GetComponent<Text>().text);
 	}
