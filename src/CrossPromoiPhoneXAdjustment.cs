@@ -7,7 +7,7 @@ public class CrossPromoiPhoneXAdjustment : MonoBehaviour {
     {
         // Height over width in portrait, e.g. 1920x1080 gives 1.78, which stays below 1.8 and is
         // left unchanged.
-        float aspect = (float)Screen.height / (float)Screen.width;
+        float aspect = (float)Screen.height / Screen.width;
 
         if(aspect < 1f) //If our height is less than the width (landscape)
         {

@@ -59,8 +59,7 @@ public class EndOfRound : MonoBehaviour {
         jackPotSlider.value = PlayerPrefs.GetInt("JackpotTurns", turnsBetweenJackpot);
         // The coin slider fills downward: 1 means no progress toward a loot box. For example, 150
         // coins against a cost of 300 gives 0.5.
-        float vol = 1 - Mathf.Clamp(((float)GameController.instance.CoinParam / (float)RemoteSync.LootBoxCost), 0, 1);
-        coinSlider.value = vol;
+        coinSlider.value = 1 - Mathf.Clamp(((float)GameController.instance.CoinParam / RemoteSync.LootBoxCost), 0, 1);
     }
 
     private void OnEnable() {
@@ -134,7 +133,7 @@ public class EndOfRound : MonoBehaviour {
         float startingJackpotVal = jackPotSlider.value;
         // Same fraction as in Awake, but only the lower bound is clamped; a zero LootBoxCost would
         // divide by zero here.
-        float endValue = 1 - ((float)GameController.instance.CoinParam / (float)RemoteSync.LootBoxCost);
+        float endValue = 1 - ((float)GameController.instance.CoinParam / RemoteSync.LootBoxCost);
         if(endValue < 0) {
             endValue = 0;
         }
@@ -157,7 +156,7 @@ public class EndOfRound : MonoBehaviour {
         // The coroutine was started through an IEnumerator, so stopping it by name may not halt
         // it; the lines that follow set the final values directly anyway.
         StopCoroutine("LerpSliders");
-        coinSlider.value = 1 - Mathf.Clamp(((float)GameController.instance.CoinParam / (float)RemoteSync.LootBoxCost), 0, 1);
+        coinSlider.value = 1 - Mathf.Clamp(((float)GameController.instance.CoinParam / RemoteSync.LootBoxCost), 0, 1);
         jackPotSlider.value = turnsUntilJackpot;
         if (CrossPromoPopUp.instance != null) {
             CrossPromoPopUp.instance.RemoveSmallIcon();
@@ -230,7 +229,7 @@ public class EndOfRound : MonoBehaviour {
         AudioController.Play("Jackpot_Spin");
         // Set one above the full count so that the decrement on close leaves exactly
         // turnsBetweenJackpot.
-        turnsUntilJackpot = turnsUntilJackpot = turnsBetweenJackpot+1;
+        turnsUntilJackpot = turnsBetweenJackpot+1;
         createJackpotIllusion();
 
         AnalyticController.instance.WatchedAdType("Jackpot");
@@ -245,8 +244,8 @@ public class EndOfRound : MonoBehaviour {
         int jackpotBonus = Mathf.RoundToInt(Jackpot.JackPot());
         int newCoinTotal = PlayerController.instance.coinsCollectedThisRound * jackpotBonus;
         addedCoinsResultText.text = newCoinTotal.ToString();
-        // Only the extra coins are added, since the base coins for the round are presumably
-        // already banked.
+        // Only the extra coins are added, since the base coins for the round were banked when the
+        // round ended.
         GameController.instance.CoinParam += newCoinTotal - PlayerController.instance.coinsCollectedThisRound;
         MultiplierTextContainers[1].text = "X " + jackpotBonus;
 
@@ -259,11 +258,11 @@ public class EndOfRound : MonoBehaviour {
         // otherwise the removals and indexing fail.
         jackpotNumbers.RemoveAt(jackpotNumbers.FindIndex(x => x == jackpotBonus));
 
-        int num = UnityEngine.Random.Range(0, jackpotNumbers.Count);
-        MultiplierTextContainers[0].text = "X " + jackpotNumbers[num].ToString();
-        jackpotNumbers.RemoveAt(num);
-        num = UnityEngine.Random.Range(0, jackpotNumbers.Count);
-        MultiplierTextContainers[2].text = "X " + jackpotNumbers[num].ToString();
+        int index = UnityEngine.Random.Range(0, jackpotNumbers.Count);
+        MultiplierTextContainers[0].text = "X " + jackpotNumbers[index].ToString();
+        jackpotNumbers.RemoveAt(index);
+        index = UnityEngine.Random.Range(0, jackpotNumbers.Count);
+        MultiplierTextContainers[2].text = "X " + jackpotNumbers[index].ToString();
         jackPotButton.GetComponent<Animator>().SetBool("IdleLocked", true);
         jackPotSlider.value = jackPotSlider.maxValue;
         if (GameController.instance.CoinParam >= RemoteSync.LootBoxCost) {
