@@ -51,7 +51,7 @@ public class BannerPositionModifier : MonoBehaviour
             // The normal padding is the layout group's own RectOffset object. Changing it here
             // changes the live padding.
             currentPadding = layoutGroup.padding;
-            // iPhoneX is never set in the code shown, so this extra offset does not apply.
+            // iPhoneX is never set, so this extra offset does not apply.
             if (iPhoneX)
             {
                 currentPadding.bottom += iPhoneXOffsetBottom;

@@ -58,7 +58,7 @@ public class EmojiPopup : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Presumably called from the end of the fade animation, which hands the object back to the
+    /// Called from the end of the fade animation, which hands the object back to the
     /// parent handler.
     /// </summary>
     public void ReturnToStack() {

@@ -3,9 +3,6 @@
 /// </summary>
 public enum GameStates
 {
-    /// <summary>
-    /// NUM_ELEMENTS equals 6, the number of states listed above it.
-    /// </summary>
     SOR,
     EOR,
     PLAYING,
@@ -14,5 +11,8 @@ public enum GameStates
     MAIN_MENU,
 
     // For counting - Needs to be after all 'real' ones
+    /// <summary>
+    /// NUM_ELEMENTS equals 6, the number of states listed above it.
+    /// </summary>
     NUM_ELEMENTS
 }

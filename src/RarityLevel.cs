@@ -1,8 +1,5 @@
 // Ordered from COMMON to EPIC
 public enum RarityLevel {
-    /// <summary>
-    /// NUM_ELEMENTS is 6 and also counts NON_UNLOCKABLE and HIDDEN.
-    /// </summary>
     COMMON,
     UNCOMMON,
     RARE,
@@ -11,5 +8,8 @@ public enum RarityLevel {
     HIDDEN,
 
     // For counting - Needs to be after all 'real' ones
+    /// <summary>
+    /// NUM_ELEMENTS is 6 and also counts NON_UNLOCKABLE and HIDDEN.
+    /// </summary>
     NUM_ELEMENTS	
 }
