@@ -88,22 +88,22 @@ public class AppsFlyerManager : MonoBehaviour
 	public static void AppsflyerDeath()
 	{
 		// The death count stops at 250, so the milestone cases up to 200 each fire once.
-		int i = PlayerPrefs.GetInt("monkey_Dies");
-		if (i < 250)
+		int deaths = PlayerPrefs.GetInt("monkey_Dies");
+		if (deaths < 250)
 		{
-			PlayerPrefs.SetInt("monkey_Dies", i + 1);
+			PlayerPrefs.SetInt("monkey_Dies", deaths + 1);
 		}
 
-		i = PlayerPrefs.GetInt("monkey_Dies");
-		switch (i)
+		deaths = PlayerPrefs.GetInt("monkey_Dies");
+		switch (deaths)
 		{
-			case 1: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
-			case 5: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
-			case 10: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
-			case 20: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
-			case 50: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
-			case 100: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
-			case 200: DieEvent(i); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  i } }); break;
+			case 1: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
+			case 5: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
+			case 10: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
+			case 20: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
+			case 50: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
+			case 100: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
+			case 200: DieEvent(deaths); Analytics.CustomEvent("rewarded_ad", new Dictionary<string, object> { { "deaths",  deaths } }); break;
 		}
 
 		// The 6000-score milestone is sent once, then stored as a flag.

@@ -33,7 +33,7 @@ public class EnterChallengeLevel : MonoBehaviour {
 
     public static void Init() {
         // Registers types 1 to 4 with a false value; value 0 is skipped.
-        for(int i = 1; i < 5; ++i) {
+        for(int i = 1; i < (int)challengeTypes.size; ++i) {
             if (!ShouldPlayUnlockAnim.ContainsKey((challengeTypes)i)) {
                 ShouldPlayUnlockAnim.Add((challengeTypes)i, false);
             }
@@ -73,9 +73,9 @@ public class EnterChallengeLevel : MonoBehaviour {
     public void RefreshButtonStates() {
         // Preference key: the type name with its first letter capitalised, followed by
         // "Challenge".
-        string tString = (char.ToUpper(challengeType.ToString()[0]) + challengeType.ToString().Substring(1) + "Challenge");
+        string challengeKey = (char.ToUpper(challengeType.ToString()[0]) + challengeType.ToString().Substring(1) + "Challenge");
 
-        int levelToAllow = PlayerPrefs.GetInt(tString, 1);
+        int levelToAllow = PlayerPrefs.GetInt(challengeKey, 1);
         // Listeners are cleared first so that repeated refreshes do not stack EnterLevel calls.
         GetComponent<Button>().onClick.RemoveAllListeners();
         timer.gameObject.SetActive(false);
@@ -91,11 +91,11 @@ public class EnterChallengeLevel : MonoBehaviour {
         else if(levelToAllow > levelData.levelID) {
             // Plays the unlock animation once, for the level just below the highest allowed, and
             // only until lastViewedUnlock records that it was seen.
-            if(levelData.levelID == levelToAllow - 1 && PlayerPrefs.GetInt(tString + "_lastViewedUnlock", levelToAllow - 1) == levelToAllow -1) {
+            if(levelData.levelID == levelToAllow - 1 && PlayerPrefs.GetInt(challengeKey + "_lastViewedUnlock", levelToAllow - 1) == levelToAllow -1) {
                 m_anim.Play("Idle");
                 ShouldPlayUnlockAnim[challengeType] = false;
                 StartCoroutine(playUnlockAnimAfter(1));
-                PlayerPrefs.SetInt(tString + "_lastViewedUnlock", levelToAllow);
+                PlayerPrefs.SetInt(challengeKey + "_lastViewedUnlock", levelToAllow);
             }
             else {
                 m_anim.Play("Unlocked_Idle");

@@ -45,9 +45,9 @@ public class GameController : MonoBehaviour {
         if (ChallengeModePrefab.quitting) {
             // Leaving a finished challenge level allows the next one of its type.
             ChallengeModePrefab level = challengeLevel.GetComponent<ChallengeModePrefab>();
-            string tString = char.ToUpper(level.challengeType.ToString()[0]) + level.challengeType.ToString().Substring(1) + "Challenge";
-            if (level.levelID + 1 > PlayerPrefs.GetInt(tString, 1)) {
-                PlayerPrefs.SetInt(tString, level.levelID + 1);
+            string challengeKey = char.ToUpper(level.challengeType.ToString()[0]) + level.challengeType.ToString().Substring(1) + "Challenge";
+            if (level.levelID + 1 > PlayerPrefs.GetInt(challengeKey, 1)) {
+                PlayerPrefs.SetInt(challengeKey, level.levelID + 1);
             }
             EnterChallengeLevel.ShouldPlayUnlockAnim[level.challengeType] = true;
             Destroy(challengeLevel);

@@ -22,7 +22,7 @@ public class PlayAudioAnim : MonoBehaviour
 	{
 		// Toggles between 0 and 1, so any other volume is treated as unmuted and becomes 0.
 		AudioController.SetGlobalVolume (AudioController.GetGlobalVolume() == 0 ? 1 : 0);
-		mute = AudioController.GetGlobalVolume() == 0 ? true : false;
+		mute = AudioController.GetGlobalVolume() == 0;
 		PlayerPrefs.SetInt ("Mute", Mathf.RoundToInt(AudioController.GetGlobalVolume()));
 		PlayerPrefs.Save ();
 	}
